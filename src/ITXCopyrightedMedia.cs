@@ -1,0 +1,96 @@
+using System;
+
+namespace ManageLiteAV
+{
+	public partial class ITXCopyrightedMedia : IDisposable
+
+	{
+		private delegate void AddrefDelegate();
+		private delegate void AddrefRelease();
+		
+		/// <summary>
+		/// These delegates are kept in fields so the GC cannot collect them while native code may
+		/// still call through them.
+		/// </summary>
+		private unsafe delegate void PreloadStartDelegate(sbyte* musicId, sbyte* bitrateDefinition);
+		private unsafe delegate void PreloadProgressDelegate(sbyte* musicId, sbyte* bitrateDefinition, float progress);
+		private unsafe delegate void PreloadCompleteDelegate(sbyte* musicId, sbyte* bitrateDefinition, int errorCode, sbyte* msg);
+
+	    private unsafe liteav.ITXCopyrightedMedia* m_copyrightedMedia;
+	    private unsafe TXMediaPreloadCallbackImpl* m_callbackImpl = null;
+	    private PreloadStartDelegate m_PreloadStartDelegate;
+	    private PreloadProgressDelegate m_PreloadProgressDelegate;
+	    private PreloadCompleteDelegate m_PreloadCompleteDelegate;
+	    private ITXMediaPreloadCallback m_callback = null;
+
+		/// <summary>
+		/// The constructor is private, so instances come only from CreateCopyRightMedia. Every new
+		/// instance creates its own native media object.
+		/// </summary>
+		private unsafe ITXCopyrightedMedia()
+		{
+		    m_copyrightedMedia = null;
+		    m_callbackImpl = null;
+		    m_copyrightedMedia = Module1.CreateCopyRightMedia();
+
+
+	    }
+	    public static ITXCopyrightedMedia CreateCopyRightMedia()
+	    { 
+			return new ITXCopyrightedMedia();
+		}
+
+	    /// <summary>
+	    /// Throws NullReferenceException when instance is null. After this call the instance must
+	    /// not be used.
+	    /// </summary>
+	    public static void DestroyCopyRightMedia(ITXCopyrightedMedia instance)
+	    {
+		    instance.Dispose();
+		}
+		
+		private unsafe void onPreloadStart(sbyte* musicId, sbyte* bitrateDefinition)
+    	{
+    		// Preload events that arrive while no callback is set are dropped.
+    		if(m_callback != null)
+    		{
+			    string pstrMusicID = Module1.bla(musicId);
+			    string pstrBitrateDefinition = Module1.bla(bitrateDefinition);
+			    m_callback.onPreloadStart(pstrMusicID, pstrBitrateDefinition);
+		    }
+	    }
+		private unsafe void onPreloadProgress(sbyte* musicId, sbyte* bitrateDefinition, float progress)
+		{
+			if(m_callback != null)
+			{
+			    string pstrMusicID = Module1.bla(musicId);
+			    string pstrBitrateDefinition = Module1.bla(bitrateDefinition);
+			    m_callback.onPreloadProgress(pstrMusicID, pstrBitrateDefinition, progress);
+			}
+		}
+		private unsafe void onPreloadComplete(sbyte* musicId, sbyte* bitrateDefinition, int errorCode, sbyte* msg)
+        {
+            if(m_callback != null)
+            {
+	            string pstrMusicID, pstrBitrateDefinition, pstrMsg;
+			    // All three native strings are converted before the callback runs, so the callback
+			    // gets managed copies.
+			    pstrMusicID = Module1.bla(musicId);
+			    pstrBitrateDefinition = Module1.bla(bitrateDefinition);
+			    pstrMsg = Module1.bla(msg);
+                m_callback.onPreloadComplete(pstrMusicID, pstrBitrateDefinition, errorCode, pstrMsg);
+           }
+        }
+		
+
+#region IDisposable Support
+		public void Dispose()
+        {
+            Dispose(true);
+            // SuppressFinalize stops the finalizer from running again for an instance that is
+            // already disposed.
+            GC.SuppressFinalize(this);
+        }
+#endregion
+	}
+}

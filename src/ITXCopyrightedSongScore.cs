@@ -1,0 +1,85 @@
+using System.Runtime.InteropServices;
+
+namespace ManageLiteAV
+{
+    public class ITXCopyrightedSongScoreNoteItem
+    {
+        public int startTime = 0;
+        public int duration = 0;
+        public int pitch = 0;
+    }
+
+    /// <summary>
+    /// Wraps a native song-scoring object and forwards its native events to the managed
+    /// ITXCopyrightedSongScoreCallback.
+    /// </summary>
+    public class ITXCopyrightedSongScore
+    {
+		/// <summary>
+		/// U1 marshals the bool as a single byte. Any delegate handed to native code must stay
+		/// referenced, which is what the fields below are for.
+		/// </summary>
+		private unsafe delegate void MIDIGroveAndHintDelegate(sbyte* musicId, [MarshalAs(UnmanagedType.U1)] bool isHit, float timeStamp, float pitch, int viewValue);
+		private unsafe delegate void MIDISCoreUpdateDelegate(sbyte* musicId, int currentScore, int totalScore, int curIndex);
+		private unsafe delegate void MIDIScoreErrorDelegate(sbyte* musicId, liteav.TXCopyrightedError errCode, sbyte* errMsg);
+		private unsafe delegate void MIDIScoreFinishDelegate(sbyte* musicId, int* scoreArray, int arrayCount, int totalScore);
+		private unsafe delegate void MIDIScorePreparedDelegate(sbyte* musicId);
+		
+	    private unsafe void onMIDISCoreUpdate(sbyte* musicId, int currentScore, int totalScore, int curIndex)
+	    {
+		    // Events that arrive while no callback is set are dropped.
+		    if (m_callback != null)
+		    {
+				string str = Module1.bla(musicId);
+			    m_callback.onMIDISCoreUpdate(str, currentScore, totalScore, curIndex);
+		    }
+	    }
+		private unsafe void onMIDIGroveAndHint(sbyte* musicId, [MarshalAs(UnmanagedType.U1)] bool isHit, float timeStamp, float pitch, int viewValue)
+	    {
+		    if (m_callback != null)
+		    {
+				string str = Module1.bla(musicId);
+			    // The managed callback takes the hit flag as an int: 1 for a hit, 0 otherwise.
+			    m_callback.onMIDIGroveAndHint(str, (isHit == true) ? 1 : 0, timeStamp, pitch, viewValue);
+		    }
+	    }
+		private unsafe void onMIDIScorePrepared(sbyte* musicId)
+	    {
+		    if (m_callback != null)
+		    {
+			    string str = Module1.bla(musicId);
+				m_callback.onMIDIScorePrepared(str);
+		    }
+		}
+		private unsafe void onMIDIScoreError(sbyte* musicId, liteav.TXCopyrightedError errCode, sbyte* errMsg)
+	    {
+		    if (m_callback != null)
+		    { 
+				string pstrMusicID = Module1.bla(musicId);
+				string pstrErrMsg = Module1.bla(errMsg);
+				// The native and managed error enums are mapped by underlying value, so both must
+				// keep the same numbering.
+				m_callback.onMIDIScoreError(pstrMusicID, (TXCopyrightedError)errCode ,pstrErrMsg);
+		    }
+	    }
+
+        public unsafe ITXCopyrightedSongScore()
+        {
+            m_CopyrightedSongScore = null;
+            m_callback = null;
+        }
+
+
+	    /// <summary>
+	    /// Public native pointer; it stays null until it is assigned from outside the constructor.
+	    /// </summary>
+	    public unsafe liteav.ITXCopyrightedSongScore* m_CopyrightedSongScore;
+        private ITXCopyrightedSongScoreCallback m_callback;
+        private unsafe TXCopyrightedSongScoreCallbackImpl* m_callbackImpl = null;
+	    private MIDISCoreUpdateDelegate m_MIDISCoreUpdateDelegate;
+	    private MIDIGroveAndHintDelegate m_MIDIGroveAndHintDelegate;
+	    private MIDIScoreFinishDelegate m_MIDIScoreFinishDelegate;
+	    private MIDIScorePreparedDelegate m_MIDIScorePreparedDelegate;
+	    private MIDIScoreErrorDelegate m_MIDIScoreErrorDelegate;
+    }
+}
