@@ -84,6 +84,18 @@ namespace ManageLiteAV
 		
 
 #region IDisposable Support
+		/// <summary>
+		/// Frees the native media object and clears the pointer, so a second call does nothing.
+		/// </summary>
+		protected virtual unsafe void Dispose(bool disposing)
+		{
+			if (m_copyrightedMedia != null)
+			{
+				Module1.DestroyCopyRightMedia(m_copyrightedMedia);
+				m_copyrightedMedia = null;
+			}
+		}
+
 		public void Dispose()
         {
             Dispose(true);
@@ -92,5 +104,22 @@ namespace ManageLiteAV
             GC.SuppressFinalize(this);
         }
 #endregion
+	}
+
+	/// <summary>
+	/// Implemented by the calling program to receive preload events.
+	/// </summary>
+	public interface ITXMediaPreloadCallback
+	{
+		void onPreloadStart(string musicId, string bitrateDefinition);
+		void onPreloadProgress(string musicId, string bitrateDefinition, float progress);
+		void onPreloadComplete(string musicId, string bitrateDefinition, int errorCode, string msg);
+	}
+
+	/// <summary>
+	/// Native-side callback object that the native media object calls.
+	/// </summary>
+	internal unsafe struct TXMediaPreloadCallbackImpl
+	{
 	}
 }

@@ -10,6 +10,31 @@ namespace ManageLiteAV
     }
 
     /// <summary>
+    /// Numbered as liteav.TXCopyrightedError, since native error codes are mapped to it by value.
+    /// </summary>
+    public enum TXCopyrightedError
+    {
+    }
+
+    /// <summary>
+    /// Implemented by the calling program to receive song scoring events.
+    /// </summary>
+    public interface ITXCopyrightedSongScoreCallback
+    {
+        void onMIDISCoreUpdate(string musicId, int currentScore, int totalScore, int curIndex);
+        void onMIDIGroveAndHint(string musicId, int isHit, float timeStamp, float pitch, int viewValue);
+        void onMIDIScorePrepared(string musicId);
+        void onMIDIScoreError(string musicId, TXCopyrightedError errCode, string errMsg);
+    }
+
+    /// <summary>
+    /// Native-side callback object that the native score object calls.
+    /// </summary>
+    internal unsafe struct TXCopyrightedSongScoreCallbackImpl
+    {
+    }
+
+    /// <summary>
     /// Wraps a native song-scoring object and forwards its native events to the managed
     /// ITXCopyrightedSongScoreCallback.
     /// </summary>

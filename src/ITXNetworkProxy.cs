@@ -88,5 +88,17 @@ namespace ManageLiteAV
             Dispose(true);
             GC.SuppressFinalize(this);
         }
+
+		/// <summary>
+		/// Frees the native proxy and clears the pointer, so a second call does nothing.
+		/// </summary>
+		private unsafe void cqn()
+		{
+			if (m_network_proxy != null)
+			{
+				Module1.destroyTXNetworkProxy(m_network_proxy);
+				m_network_proxy = null;
+			}
+		}
     }
 }

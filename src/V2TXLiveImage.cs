@@ -1,5 +1,10 @@
 namespace ManageLiteAV
 {
+	public enum V2TXLiveImageType
+	{
+		V2TXLiveImageTypeBGRA32
+	}
+
 	public class V2TXLiveImage
 	{
 		/// <summary>
