@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace ManageLiteAV
 {
@@ -48,6 +49,26 @@ namespace ManageLiteAV
 	    {
 		    instance.Dispose();
 		}
+
+		/// <summary>
+		/// Registers the handlers with the native media object on the first call; later calls only
+		/// swap the callback.
+		/// </summary>
+		public unsafe void setPreloadCallback(ITXMediaPreloadCallback callback)
+		{
+			m_callback = callback;
+			if (m_callbackImpl == null)
+			{
+				m_PreloadStartDelegate = onPreloadStart;
+				m_PreloadProgressDelegate = onPreloadProgress;
+				m_PreloadCompleteDelegate = onPreloadComplete;
+				m_callbackImpl = (TXMediaPreloadCallbackImpl*)NativeMemory.AllocZeroed((nuint)sizeof(TXMediaPreloadCallbackImpl));
+				m_callbackImpl->m_onPreloadStart = (delegate* unmanaged<sbyte*, sbyte*, void>)Marshal.GetFunctionPointerForDelegate(m_PreloadStartDelegate);
+				m_callbackImpl->m_onPreloadProgress = (delegate* unmanaged<sbyte*, sbyte*, float, void>)Marshal.GetFunctionPointerForDelegate(m_PreloadProgressDelegate);
+				m_callbackImpl->m_onPreloadComplete = (delegate* unmanaged<sbyte*, sbyte*, int, sbyte*, void>)Marshal.GetFunctionPointerForDelegate(m_PreloadCompleteDelegate);
+				m_copyrightedMedia->setPreloadCallback(m_callbackImpl);
+			}
+		}
 		
 		private unsafe void onPreloadStart(sbyte* musicId, sbyte* bitrateDefinition)
     	{
@@ -94,6 +115,8 @@ namespace ManageLiteAV
 				Module1.DestroyCopyRightMedia(m_copyrightedMedia);
 				m_copyrightedMedia = null;
 			}
+			NativeMemory.Free(m_callbackImpl);
+			m_callbackImpl = null;
 		}
 
 		public void Dispose()
@@ -117,9 +140,26 @@ namespace ManageLiteAV
 	}
 
 	/// <summary>
-	/// Native-side callback object that the native media object calls.
+	/// Native-side callback object that the native media object calls; it calls the managed
+	/// handlers through their function pointers.
 	/// </summary>
 	internal unsafe struct TXMediaPreloadCallbackImpl
 	{
+		internal delegate* unmanaged<sbyte*, sbyte*, void> m_onPreloadStart;
+		internal delegate* unmanaged<sbyte*, sbyte*, float, void> m_onPreloadProgress;
+		internal delegate* unmanaged<sbyte*, sbyte*, int, sbyte*, void> m_onPreloadComplete;
+
+		internal void onPreloadStart(sbyte* musicId, sbyte* bitrateDefinition)
+		{
+			m_onPreloadStart(musicId, bitrateDefinition);
+		}
+		internal void onPreloadProgress(sbyte* musicId, sbyte* bitrateDefinition, float progress)
+		{
+			m_onPreloadProgress(musicId, bitrateDefinition, progress);
+		}
+		internal void onPreloadComplete(sbyte* musicId, sbyte* bitrateDefinition, int errorCode, sbyte* msg)
+		{
+			m_onPreloadComplete(musicId, bitrateDefinition, errorCode, msg);
+		}
 	}
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using Xunit;
 
 // The tests share the stand-in's and the network proxy's static state.
@@ -8,6 +10,11 @@ namespace ManageLiteAV.Tests;
 
 public unsafe class MediaTests
 {
+	internal static sbyte* Utf8(string text)
+	{
+		return (sbyte*)Marshal.StringToCoTaskMemUTF8(text);
+	}
+
 	[Fact]
 	public void EachMediaOwnsItsNativeObjectAndASecondDisposeDoesNothing()
 	{
@@ -21,10 +28,36 @@ public unsafe class MediaTests
 	}
 
 	[Fact]
+	public void PreloadEventsReachTheCallbackAsManagedStringsUntilItIsCleared()
+	{
+		ITXCopyrightedMedia media = ITXCopyrightedMedia.CreateCopyRightMedia();
+		RecordingPreloadCallback callback = new RecordingPreloadCallback();
+		media.setPreloadCallback(callback);
+		TXMediaPreloadCallbackImpl* sdk = Module1.LastCreatedMedia->m_callback;
+		sdk->onPreloadStart(Utf8("歌曲-1"), Utf8("hq"));
+		sdk->onPreloadProgress(Utf8("歌曲-1"), Utf8("hq"), 0.5f);
+		sdk->onPreloadComplete(Utf8("歌曲-1"), Utf8("hq"), 1002, Utf8("failed"));
+		media.setPreloadCallback(null);
+		sdk->onPreloadStart(Utf8("dropped"), Utf8("hq"));
+		Assert.Equal(new object[] { ("start", "歌曲-1", "hq"), ("progress", "歌曲-1", "hq", 0.5f), ("complete", "歌曲-1", "hq", 1002, "failed") }, callback.Events);
+		ITXCopyrightedMedia.DestroyCopyRightMedia(media);
+		media.Dispose();
+	}
+
+	[Fact]
 	public void DestroyingNullThrows()
 	{
 		Assert.Throws<NullReferenceException>(() => ITXCopyrightedMedia.DestroyCopyRightMedia(null));
 	}
+}
+
+internal sealed class RecordingPreloadCallback : ITXMediaPreloadCallback
+{
+	public readonly List<object> Events = new List<object>();
+
+	public void onPreloadStart(string musicId, string bitrateDefinition) => Events.Add(("start", musicId, bitrateDefinition));
+	public void onPreloadProgress(string musicId, string bitrateDefinition, float progress) => Events.Add(("progress", musicId, bitrateDefinition, progress));
+	public void onPreloadComplete(string musicId, string bitrateDefinition, int errorCode, string msg) => Events.Add(("complete", musicId, bitrateDefinition, errorCode, msg));
 }
 
 public class NetworkProxyTests
