@@ -63,9 +63,9 @@ namespace ManageLiteAV
 				m_PreloadProgressDelegate = onPreloadProgress;
 				m_PreloadCompleteDelegate = onPreloadComplete;
 				m_callbackImpl = (TXMediaPreloadCallbackImpl*)NativeMemory.AllocZeroed((nuint)sizeof(TXMediaPreloadCallbackImpl));
-				m_callbackImpl->m_onPreloadStart = (delegate* unmanaged<sbyte*, sbyte*, void>)Marshal.GetFunctionPointerForDelegate(m_PreloadStartDelegate);
-				m_callbackImpl->m_onPreloadProgress = (delegate* unmanaged<sbyte*, sbyte*, float, void>)Marshal.GetFunctionPointerForDelegate(m_PreloadProgressDelegate);
-				m_callbackImpl->m_onPreloadComplete = (delegate* unmanaged<sbyte*, sbyte*, int, sbyte*, void>)Marshal.GetFunctionPointerForDelegate(m_PreloadCompleteDelegate);
+				m_callbackImpl->m_onPreloadStart = Marshal.GetFunctionPointerForDelegate(m_PreloadStartDelegate);
+				m_callbackImpl->m_onPreloadProgress = Marshal.GetFunctionPointerForDelegate(m_PreloadProgressDelegate);
+				m_callbackImpl->m_onPreloadComplete = Marshal.GetFunctionPointerForDelegate(m_PreloadCompleteDelegate);
 				m_copyrightedMedia->setPreloadCallback(m_callbackImpl);
 			}
 		}
@@ -145,21 +145,21 @@ namespace ManageLiteAV
 	/// </summary>
 	internal unsafe struct TXMediaPreloadCallbackImpl
 	{
-		internal delegate* unmanaged<sbyte*, sbyte*, void> m_onPreloadStart;
-		internal delegate* unmanaged<sbyte*, sbyte*, float, void> m_onPreloadProgress;
-		internal delegate* unmanaged<sbyte*, sbyte*, int, sbyte*, void> m_onPreloadComplete;
+		internal IntPtr m_onPreloadStart;
+		internal IntPtr m_onPreloadProgress;
+		internal IntPtr m_onPreloadComplete;
 
 		internal void onPreloadStart(sbyte* musicId, sbyte* bitrateDefinition)
 		{
-			m_onPreloadStart(musicId, bitrateDefinition);
+			((delegate* unmanaged<sbyte*, sbyte*, void>)m_onPreloadStart)(musicId, bitrateDefinition);
 		}
 		internal void onPreloadProgress(sbyte* musicId, sbyte* bitrateDefinition, float progress)
 		{
-			m_onPreloadProgress(musicId, bitrateDefinition, progress);
+			((delegate* unmanaged<sbyte*, sbyte*, float, void>)m_onPreloadProgress)(musicId, bitrateDefinition, progress);
 		}
 		internal void onPreloadComplete(sbyte* musicId, sbyte* bitrateDefinition, int errorCode, sbyte* msg)
 		{
-			m_onPreloadComplete(musicId, bitrateDefinition, errorCode, msg);
+			((delegate* unmanaged<sbyte*, sbyte*, int, sbyte*, void>)m_onPreloadComplete)(musicId, bitrateDefinition, errorCode, msg);
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 
 namespace ManageLiteAV
@@ -28,10 +29,32 @@ namespace ManageLiteAV
     }
 
     /// <summary>
-    /// Native-side callback object that the native score object calls.
+    /// Native-side callback object that the native score object calls; it calls the managed
+    /// handlers through their function pointers, the hit flag as one byte.
     /// </summary>
     internal unsafe struct TXCopyrightedSongScoreCallbackImpl
     {
+        internal IntPtr m_onMIDISCoreUpdate;
+        internal IntPtr m_onMIDIGroveAndHint;
+        internal IntPtr m_onMIDIScorePrepared;
+        internal IntPtr m_onMIDIScoreError;
+
+        internal void onMIDISCoreUpdate(sbyte* musicId, int currentScore, int totalScore, int curIndex)
+        {
+            ((delegate* unmanaged<sbyte*, int, int, int, void>)m_onMIDISCoreUpdate)(musicId, currentScore, totalScore, curIndex);
+        }
+        internal void onMIDIGroveAndHint(sbyte* musicId, bool isHit, float timeStamp, float pitch, int viewValue)
+        {
+            ((delegate* unmanaged<sbyte*, byte, float, float, int, void>)m_onMIDIGroveAndHint)(musicId, isHit ? (byte)1 : (byte)0, timeStamp, pitch, viewValue);
+        }
+        internal void onMIDIScorePrepared(sbyte* musicId)
+        {
+            ((delegate* unmanaged<sbyte*, void>)m_onMIDIScorePrepared)(musicId);
+        }
+        internal void onMIDIScoreError(sbyte* musicId, liteav.TXCopyrightedError errCode, sbyte* errMsg)
+        {
+            ((delegate* unmanaged<sbyte*, liteav.TXCopyrightedError, sbyte*, void>)m_onMIDIScoreError)(musicId, errCode, errMsg);
+        }
     }
 
     /// <summary>
@@ -93,6 +116,28 @@ namespace ManageLiteAV
             m_CopyrightedSongScore = null;
             m_callback = null;
         }
+
+		/// <summary>
+		/// Registers the handlers with the native score object in m_CopyrightedSongScore on the first
+		/// call; later calls only swap the callback.
+		/// </summary>
+		public unsafe void setSongScoreCallback(ITXCopyrightedSongScoreCallback callback)
+		{
+			m_callback = callback;
+			if (m_callbackImpl == null)
+			{
+				m_MIDISCoreUpdateDelegate = onMIDISCoreUpdate;
+				m_MIDIGroveAndHintDelegate = onMIDIGroveAndHint;
+				m_MIDIScorePreparedDelegate = onMIDIScorePrepared;
+				m_MIDIScoreErrorDelegate = onMIDIScoreError;
+				m_callbackImpl = (TXCopyrightedSongScoreCallbackImpl*)NativeMemory.AllocZeroed((nuint)sizeof(TXCopyrightedSongScoreCallbackImpl));
+				m_callbackImpl->m_onMIDISCoreUpdate = Marshal.GetFunctionPointerForDelegate(m_MIDISCoreUpdateDelegate);
+				m_callbackImpl->m_onMIDIGroveAndHint = Marshal.GetFunctionPointerForDelegate(m_MIDIGroveAndHintDelegate);
+				m_callbackImpl->m_onMIDIScorePrepared = Marshal.GetFunctionPointerForDelegate(m_MIDIScorePreparedDelegate);
+				m_callbackImpl->m_onMIDIScoreError = Marshal.GetFunctionPointerForDelegate(m_MIDIScoreErrorDelegate);
+				m_CopyrightedSongScore->setSongScoreCallback(m_callbackImpl);
+			}
+		}
 
 
 	    /// <summary>

@@ -52,7 +52,7 @@ namespace ManageLiteAV
 	internal static unsafe partial class Module1
 	{
 		/// <summary>
-		/// The last media object created and not yet freed, so that its events can be reported.
+		/// The last media object created, so that its events can be reported.
 		/// </summary>
 		internal static liteav.ITXCopyrightedMedia* LastCreatedMedia;
 
@@ -64,10 +64,6 @@ namespace ManageLiteAV
 
 		internal static void DestroyCopyRightMedia(liteav.ITXCopyrightedMedia* media)
 		{
-			if (media == LastCreatedMedia)
-			{
-				LastCreatedMedia = null;
-			}
 			NativeMemory.Free(media);
 		}
 
