@@ -30,8 +30,8 @@ namespace ManageLiteAV
                 {
                     sInstance = new ITXNetworkProxy();
                 }
+                return sInstance;
             }
-            return sInstance; 
         }
 
         /// <summary>
