@@ -75,8 +75,8 @@ namespace ManageLiteAV
     		// Preload events that arrive while no callback is set are dropped.
     		if(m_callback != null)
     		{
-			    string pstrMusicID = Module1.bla(musicId);
-			    string pstrBitrateDefinition = Module1.bla(bitrateDefinition);
+			    string pstrMusicID = Marshal.PtrToStringUTF8((IntPtr)musicId);
+			    string pstrBitrateDefinition = Marshal.PtrToStringUTF8((IntPtr)bitrateDefinition);
 			    m_callback.onPreloadStart(pstrMusicID, pstrBitrateDefinition);
 		    }
 	    }
@@ -84,8 +84,8 @@ namespace ManageLiteAV
 		{
 			if(m_callback != null)
 			{
-			    string pstrMusicID = Module1.bla(musicId);
-			    string pstrBitrateDefinition = Module1.bla(bitrateDefinition);
+			    string pstrMusicID = Marshal.PtrToStringUTF8((IntPtr)musicId);
+			    string pstrBitrateDefinition = Marshal.PtrToStringUTF8((IntPtr)bitrateDefinition);
 			    m_callback.onPreloadProgress(pstrMusicID, pstrBitrateDefinition, progress);
 			}
 		}
@@ -96,9 +96,9 @@ namespace ManageLiteAV
 	            string pstrMusicID, pstrBitrateDefinition, pstrMsg;
 			    // All three native strings are converted before the callback runs, so the callback
 			    // gets managed copies.
-			    pstrMusicID = Module1.bla(musicId);
-			    pstrBitrateDefinition = Module1.bla(bitrateDefinition);
-			    pstrMsg = Module1.bla(msg);
+			    pstrMusicID = Marshal.PtrToStringUTF8((IntPtr)musicId);
+			    pstrBitrateDefinition = Marshal.PtrToStringUTF8((IntPtr)bitrateDefinition);
+			    pstrMsg = Marshal.PtrToStringUTF8((IntPtr)msg);
                 m_callback.onPreloadComplete(pstrMusicID, pstrBitrateDefinition, errorCode, pstrMsg);
            }
         }

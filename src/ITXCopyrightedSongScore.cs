@@ -78,7 +78,7 @@ namespace ManageLiteAV
 		    // Events that arrive while no callback is set are dropped.
 		    if (m_callback != null)
 		    {
-				string str = Module1.bla(musicId);
+				string str = Marshal.PtrToStringUTF8((IntPtr)musicId);
 			    m_callback.onMIDISCoreUpdate(str, currentScore, totalScore, curIndex);
 		    }
 	    }
@@ -86,7 +86,7 @@ namespace ManageLiteAV
 	    {
 		    if (m_callback != null)
 		    {
-				string str = Module1.bla(musicId);
+				string str = Marshal.PtrToStringUTF8((IntPtr)musicId);
 			    // The managed callback takes the hit flag as an int: 1 for a hit, 0 otherwise.
 			    m_callback.onMIDIGroveAndHint(str, (isHit == true) ? 1 : 0, timeStamp, pitch, viewValue);
 		    }
@@ -95,7 +95,7 @@ namespace ManageLiteAV
 	    {
 		    if (m_callback != null)
 		    {
-			    string str = Module1.bla(musicId);
+			    string str = Marshal.PtrToStringUTF8((IntPtr)musicId);
 				m_callback.onMIDIScorePrepared(str);
 		    }
 		}
@@ -103,8 +103,8 @@ namespace ManageLiteAV
 	    {
 		    if (m_callback != null)
 		    { 
-				string pstrMusicID = Module1.bla(musicId);
-				string pstrErrMsg = Module1.bla(errMsg);
+				string pstrMusicID = Marshal.PtrToStringUTF8((IntPtr)musicId);
+				string pstrErrMsg = Marshal.PtrToStringUTF8((IntPtr)errMsg);
 				// The native and managed error enums are mapped by underlying value, so both must
 				// keep the same numbering.
 				m_callback.onMIDIScoreError(pstrMusicID, (TXCopyrightedError)errCode ,pstrErrMsg);
