@@ -10,9 +10,9 @@ internal static unsafe class Program
 	private static void Main()
 	{
 		ITXCopyrightedMedia first = ITXCopyrightedMedia.CreateCopyRightMedia();
-		liteav.ITXCopyrightedMedia* firstNative = Module1.LastCreatedMedia;
+		liteav.ITXCopyrightedMedia* firstNative = NativeSdk.LastCreatedMedia;
 		ITXCopyrightedMedia second = ITXCopyrightedMedia.CreateCopyRightMedia();
-		Console.WriteLine($"two media objects, each with its own native object: {firstNative != Module1.LastCreatedMedia}");
+		Console.WriteLine($"two media objects, each with its own native object: {firstNative != NativeSdk.LastCreatedMedia}");
 
 		first.setPreloadCallback(new PrintingPreloadCallback());
 		TXMediaPreloadCallbackImpl* preloadSdk = firstNative->m_callback;

@@ -32,7 +32,7 @@ namespace ManageLiteAV
 		{
 		    m_copyrightedMedia = null;
 		    m_callbackImpl = null;
-		    m_copyrightedMedia = Module1.CreateCopyRightMedia();
+		    m_copyrightedMedia = NativeSdk.CreateCopyRightMedia();
 
 
 	    }
@@ -112,7 +112,7 @@ namespace ManageLiteAV
 		{
 			if (m_copyrightedMedia != null)
 			{
-				Module1.DestroyCopyRightMedia(m_copyrightedMedia);
+				NativeSdk.DestroyCopyRightMedia(m_copyrightedMedia);
 				m_copyrightedMedia = null;
 			}
 			NativeMemory.Free(m_callbackImpl);

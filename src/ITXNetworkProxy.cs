@@ -65,7 +65,7 @@ namespace ManageLiteAV
 		    m_network_proxy = null;
 		    if (m_network_proxy == null)
 		    {
-			    m_network_proxy = Module1.createTXNetworkProxy();
+			    m_network_proxy = NativeSdk.createTXNetworkProxy();
 		    }
 	    }
 
@@ -96,7 +96,7 @@ namespace ManageLiteAV
 		{
 			if (m_network_proxy != null)
 			{
-				Module1.destroyTXNetworkProxy(m_network_proxy);
+				NativeSdk.destroyTXNetworkProxy(m_network_proxy);
 				m_network_proxy = null;
 			}
 		}

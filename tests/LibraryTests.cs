@@ -19,9 +19,9 @@ public unsafe class MediaTests
 	public void EachMediaOwnsItsNativeObjectAndASecondDisposeDoesNothing()
 	{
 		ITXCopyrightedMedia first = ITXCopyrightedMedia.CreateCopyRightMedia();
-		liteav.ITXCopyrightedMedia* firstNative = Module1.LastCreatedMedia;
+		liteav.ITXCopyrightedMedia* firstNative = NativeSdk.LastCreatedMedia;
 		ITXCopyrightedMedia second = ITXCopyrightedMedia.CreateCopyRightMedia();
-		Assert.True(firstNative != Module1.LastCreatedMedia);
+		Assert.True(firstNative != NativeSdk.LastCreatedMedia);
 		ITXCopyrightedMedia.DestroyCopyRightMedia(second);
 		second.Dispose();
 		first.Dispose();
@@ -33,7 +33,7 @@ public unsafe class MediaTests
 		ITXCopyrightedMedia media = ITXCopyrightedMedia.CreateCopyRightMedia();
 		RecordingCallback callback = new RecordingCallback();
 		media.setPreloadCallback(callback);
-		TXMediaPreloadCallbackImpl* sdk = Module1.LastCreatedMedia->m_callback;
+		TXMediaPreloadCallbackImpl* sdk = NativeSdk.LastCreatedMedia->m_callback;
 		sbyte* id = Utf8("歌曲-1"), hq = Utf8("hq");
 		sdk->onPreloadStart(id, hq);
 		sdk->onPreloadProgress(id, hq, 0.5f);
