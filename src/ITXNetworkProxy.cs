@@ -15,7 +15,7 @@ namespace ManageLiteAV
 		
 		private void Release()
 		{
-            cqn();
+            DestroyNativeProxy();
         }
 
         /// <summary>
@@ -73,14 +73,14 @@ namespace ManageLiteAV
 	    /// This attribute lets corrupted-state exceptions raised by native code reach this method.
 	    /// </summary>
 	    [HandleProcessCorruptedStateExceptions]
-	    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+	    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	    {
-		    if (A_0)
+		    if (disposing)
 		    {
-			    cqn();
+			    DestroyNativeProxy();
 			    return;
 		    }
-		    cqn();
+		    DestroyNativeProxy();
 	    }
 		
 		public void Dispose()
@@ -92,7 +92,7 @@ namespace ManageLiteAV
 		/// <summary>
 		/// Frees the native proxy and clears the pointer, so a second call does nothing.
 		/// </summary>
-		private unsafe void cqn()
+		private unsafe void DestroyNativeProxy()
 		{
 			if (m_network_proxy != null)
 			{
