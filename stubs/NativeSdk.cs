@@ -49,7 +49,7 @@ namespace liteav
 
 namespace ManageLiteAV
 {
-	internal static unsafe partial class NativeSdk
+	internal static unsafe class NativeSdk
 	{
 		/// <summary>
 		/// The last media object created, so that its events can be reported.
